@@ -41,20 +41,21 @@ public class CBAdsManager : MonoBehaviour {
 	private List<string> delegateHistory;
 	
 	/// <summary>
-	/// Must run before Show or isReady mean anything; it creates the SDK, turns on auto caching and
-	/// requests the first interstitial.
+	/// Must run before Show or isReady mean anything; it creates the SDK, attaches the handlers, turns on
+	/// auto caching and requests the first interstitial.
 	/// </summary>
 	public void Init() {
 		delegateHistory = new List<string>();
 
 		Chartboost.Create();
+		SetupDelegates();
 		Chartboost.setAutoCacheAds(autocache);
 		// Cache an interstitial
 		Chartboost.cacheInterstitial(CBLocation.Default);
 	}
 	
 	/// <summary>
-	/// Handlers are attached only when this method is called; Init does not call it.
+	/// Attaches the handlers; Init calls it.
 	/// </summary>
 	private void SetupDelegates() 
 	{

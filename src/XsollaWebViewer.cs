@@ -76,10 +76,6 @@ public class XsollaWebViewer : MonoBehaviour
 				XsollaConnector.Instance.OnResult(current_access_token_, "done", string.Empty, string.Empty);
 			}
 		};
-		webView_.OnShouldClose += (view) => {
-			CloseWebView(false);
-			return true;
-		};
 		
 		UniWebViewLogger.Instance.LogLevel = UniWebViewLogger.Level.Verbose;
 	}
