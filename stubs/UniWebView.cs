@@ -26,7 +26,6 @@ public class UniWebView : MonoBehaviour
 {
 	public RectTransform ReferenceRectTransform;
 	public string Url { get; private set; }
-	public bool Shown { get; private set; }
 	public string scriptResult = string.Empty;
 
 	public event Action<UniWebView, string> OnPageStarted;
@@ -43,7 +42,7 @@ public class UniWebView : MonoBehaviour
 		loading_ = true;
 	}
 
-	public void Show() { Shown = true; }
+	public void Show() { }
 
 	public void AddUrlScheme(string scheme) { }
 
