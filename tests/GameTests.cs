@@ -354,10 +354,10 @@ public class GameTests : IDisposable
 		Assert.Equal(100, Player.Playdata.Level);
 		Assert.All(Player.Parties.SelectMany(p => p), dwarf => Assert.Equal(30, dwarf.LEVEL));
 
-		long coin = Player.COIN.Value, dragon = Player.DRAGON.Value, key = Player.KEY.Value;
+		Player.COIN.Value = Player.DRAGON.Value = Player.KEY.Value = 1;
 		int ore = Material(21101), stone = Material(21102), equips = Player.Inven.Items.Count(i => i == 31136);
 		popup.Clk_Coin();
-		Assert.Equal((coin + 999999999, dragon + 50000, key + 500), (Player.COIN.Value, Player.DRAGON.Value, Player.KEY.Value));
+		Assert.Equal((1 + 999999999L, 50001L, 501L), (Player.COIN.Value, Player.DRAGON.Value, Player.KEY.Value));
 		Assert.Superset(new HashSet<int> { 40001, 40101, 40201 }, Player.recipe.IDs);
 		Assert.Equal((ore + 105, stone + 100), (Material(21101), Material(21102)));
 		Assert.Equal(equips + 1, Player.Inven.Items.Count(i => i == 31136));
