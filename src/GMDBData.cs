@@ -42,13 +42,18 @@ public class RecipeData
 
 public class GMRecipeLoader
 {
-	public List<RecipeData> RecipeDataList_normal = Grade("normal");
-	public List<RecipeData> RecipeDataList_special = Grade("special");
-	public List<RecipeData> RecipeDataList_legend = Grade("legend");
+	public List<RecipeData> RecipeDataList_normal = new List<RecipeData>();
+	public List<RecipeData> RecipeDataList_special = new List<RecipeData>();
+	public List<RecipeData> RecipeDataList_legend = new List<RecipeData>();
 
-	static List<RecipeData> Grade(string _grade)
+	public GMRecipeLoader()
 	{
-		return GMDBData.Table("Recipes").Where(r => r[1] == _grade).Select(r => new RecipeData { ID = int.Parse(r[0]) }).ToList();
+		Dictionary<string, List<RecipeData>> grades = new Dictionary<string, List<RecipeData>>
+		{
+			{ "normal", RecipeDataList_normal }, { "special", RecipeDataList_special }, { "legend", RecipeDataList_legend }
+		};
+		foreach (string[] r in GMDBData.Table("Recipes"))
+			grades[r[1]].Add(new RecipeData { ID = int.Parse(r[0]) });
 	}
 }
 
