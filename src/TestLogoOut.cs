@@ -77,7 +77,7 @@ public class TestLogoOut : MonoBehaviour {
 				break;
 			}
 
-			if( APP_VERSION.Equals( APP_VERSION ) ){
+			if( string.IsNullOrEmpty( _OS ) ){
 				for( int i = 0; i < jsonArray.Length; i++ ){
 					if( jsonArray[i].Obj.GetString( "OS" ).ToUpper().Equals( _OS ) ){
 						_ver = jsonArray[i].Obj.GetString( "Version" ).ToString();

@@ -82,6 +82,7 @@ public class XsollaWebViewer : MonoBehaviour
 
 	private void WebView__OnPageErrorReceived(UniWebView webView, int errorCode, string errorMessage)
 	{
+		obj_close_button_.SetActive(true);
 	}
 	
 	private void WebView__OnPageStarted(UniWebView webView, string url)
@@ -104,7 +105,7 @@ public class XsollaWebViewer : MonoBehaviour
 					}
 				}
 
-				Destroy(webView_);
+				Destroy(webView_.gameObject);
 
 				// set to false
 				is_open_ = false;
@@ -116,7 +117,7 @@ public class XsollaWebViewer : MonoBehaviour
 		}
 		else
 		{
-			Destroy(webView_);
+			Destroy(webView_.gameObject);
 
 			// set to false
 			is_open_ = false;

@@ -7,7 +7,8 @@ using GMData;
 public class testitempopup : MonoBehaviour {
 	public UILabel label;
 	public void OK(){
-		int itemIndex = int.Parse( label.text );
+		int itemIndex;
+		int.TryParse( label.text, out itemIndex );
 		ItemData item = GMDBData.instance._itemLoader.FindItem( itemIndex );
 		if( item != null ){
 			switch( item.type ){

@@ -1,6 +1,6 @@
 // Stand-in for UniWebView (an in-game browser, not rebuilt): it keeps the URL and reports the page as loaded on a
-// later frame. The page answers as unpaid unless a test sets scriptResult, and sends a message only when a test
-// calls ReceiveMessage; PressBack is the device's back button.
+// later frame, or as failed when a test sets pageError. The page answers as unpaid unless a test sets scriptResult,
+// and sends a message only when a test calls ReceiveMessage; PressBack is the device's back button.
 using UnityEngine;
 
 public class UniWebViewMessage
@@ -27,6 +27,7 @@ public class UniWebView : MonoBehaviour
 	public RectTransform ReferenceRectTransform;
 	public string Url { get; private set; }
 	public string scriptResult = string.Empty;
+	public string pageError;
 
 	public event Action<UniWebView, string> OnPageStarted;
 	public event Action<UniWebView, int, string> OnPageFinished;
@@ -66,6 +67,9 @@ public class UniWebView : MonoBehaviour
 			return;
 		loading_ = false;
 		OnPageStarted?.Invoke(this, Url);
-		OnPageFinished?.Invoke(this, 200, Url);
+		if (pageError == null)
+			OnPageFinished?.Invoke(this, 200, Url);
+		else
+			OnPageErrorReceived?.Invoke(this, -1, pageError);
 	}
 }

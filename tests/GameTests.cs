@@ -185,7 +185,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void PayStationShowsCloseButtonAfterLoadAndDoneMessageReportsAndCloses()
+	public void PayStationShowsCloseButtonAfterLoadOrErrorAndDoneMessageReportsAndCloses()
 	{
 		var results = Results();
 		var viewer = Find<XsollaWebViewer>("XsollaWebViewer");
@@ -197,6 +197,11 @@ public class GameTests : IDisposable
 		viewer.webView_.ReceiveMessage(new UniWebViewMessage { Args = { ["status"] = "done" } });
 		Assert.Equal(new[] { "token1 done" }, results);
 		Assert.False(Active("XsollaDialog"));
+
+		viewer.Show("token2");
+		viewer.webView_.pageError = "offline";
+		PlayerLoop.Frame();
+		Assert.True(Active("XsollaCloseButton"));
 	}
 
 	[Fact]
@@ -338,11 +343,20 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void VersionCheckOpensNoPopupForThisOSsVersion()
+	public void VersionCheckOpensNoPopupForThisOSsVersionAndQuitsOnAForcedUpdate()
 	{
 		server_.folder = Folder("version.json", "{\"Version\": [{\"OS\": \"I\", \"Version\": \"1.000\"}, {\"OS\": \"A\", \"Version\": \"1.008\"}]}");
 		PlayerLoop.Frame(2);
 		Assert.False(Active("TextOk"));
+
+		server_.folder = Folder("version.json", "{\"Version\": [{\"OS\": \"A\", \"Version\": \"1.010\", \"Message\": \"Update now\", \"Force\": \"Y\"}]}");
+		new GameObject("Title").AddComponent<TestLogoOut>();
+		PlayerLoop.Frame(2);
+		Assert.Equal("Update now", Find<UILabel>("TEXT_OK_CALLBACK").text);
+		var log = new StringWriter();
+		Console.SetOut(log);
+		Find<Popup.GMTextCallBackPopup>("TEXT_OK_CALLBACK").OK();
+		Assert.Contains("Application.Quit", log.ToString());
 	}
 
 	[Fact]
