@@ -41,7 +41,6 @@ namespace Belbevio
 		 *		1. 컨넥터 싱글톤
 		 **********************************/
 		private static volatile XsollaConnector instance;
-		private static System.Object syncRoot = new UnityEngine.Object();
 		
 		private bool is_sandbox_mode_;
 		private string merchant_id_;
@@ -130,9 +129,7 @@ namespace Belbevio
 
 		public IEnumerator GetItemPackages()
 		{
-			string request = GenerateBasicJson().GetPrepared();
 			string url = "https://api.xsolla.com/merchant/projects/" + project_id_ + "/virtual_items/items";
-			WWWForm form = new WWWForm();
 
 			WWW www = new WWW(url, null, GetAuthorizedHeader());
 			yield return www;
@@ -150,9 +147,7 @@ namespace Belbevio
 		
 		public IEnumerator GetCurrencyPackages()
 		{
-			string request = GenerateBasicJson().GetPrepared();
 			string url = "https://api.xsolla.com/merchant/projects/" + project_id_ + "/virtual_currency";
-			WWWForm form = new WWWForm();
 			
 			WWW www = new WWW(url, null, GetAuthorizedHeader());
 			yield return www;
@@ -263,11 +258,9 @@ namespace Belbevio
 
 		public IEnumerator GetAccessToken(string _json_data, System.Action<string> _token_callback)
 		{
-			string request = _json_data;
 			string url = "https://api.xsolla.com/merchant/merchants/" + merchant_id_ + "/token";
-			WWWForm form = new WWWForm();
 			
-			WWW www = new WWW(url,  Encoding.UTF8.GetBytes(request), GetAuthorizedHeader());
+			WWW www = new WWW(url,  Encoding.UTF8.GetBytes(_json_data), GetAuthorizedHeader());
 			yield return www;
 
 			if (www.error == null || www.error == string.Empty)

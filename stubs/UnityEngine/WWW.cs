@@ -49,6 +49,4 @@ namespace UnityEngine
 		public bool MoveNext() { return false; }
 		public void Reset() { }
 	}
-
-	public class WWWForm { }
 }
