@@ -183,7 +183,7 @@ public class TimeManager : SSingleton<TimeManager>
                 return string.Format("{0:00}:{1:00}:{2:00}", TimeManager.GetHour(time), TimeManager.GetMinute(time), TimeManager.GetSecond(time));
             case TimeFormat.Date:
             {
-                var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * 10000000));
+                var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * TimeSpan.TicksPerSecond));
 
                 if( local )
                     date = date.ToLocalTime();
@@ -192,7 +192,7 @@ public class TimeManager : SSingleton<TimeManager>
             }
             case TimeFormat.DateTime:
             {
-                var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * 10000000));
+                var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * TimeSpan.TicksPerSecond));
 
                 if( local )
                     date = date.ToLocalTime();
@@ -249,7 +249,7 @@ public class TimeManager : SSingleton<TimeManager>
     
     public static int GetDate(long time, bool local)
     {
-        var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * 10000000));
+        var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * TimeSpan.TicksPerSecond));
 
         if( local )
             date = date.ToLocalTime();
@@ -259,7 +259,7 @@ public class TimeManager : SSingleton<TimeManager>
 
     public static int AddDate(long time, bool local, int days)
     {
-        var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * 10000000));
+        var date = new System.DateTime(new System.DateTime(1970, 1, 1).Ticks + (time * TimeSpan.TicksPerSecond));
 
         if( local )
             date = date.ToLocalTime();
