@@ -41,7 +41,7 @@ public class TestLogoOut : MonoBehaviour {
 	/// 처리초기화.
 	/// </summary>
 	void Start () {
-		TapJobyConnect ();
+		TapjoyConnect ();
 		GMSceneManager.SceneMgr.PlayScene.InitCameraPos();
 		this.StartCoroutine( this.VersionCheckedCoroutine() );
 	}
@@ -80,7 +80,7 @@ public class TestLogoOut : MonoBehaviour {
 			if( string.IsNullOrEmpty( _OS ) ){
 				for( int i = 0; i < jsonArray.Length; i++ ){
 					if( jsonArray[i].Obj.GetString( "OS" ).ToUpper().Equals( _OS ) ){
-						_ver = jsonArray[i].Obj.GetString( "Version" ).ToString();
+						_ver = jsonArray[i].Obj.GetString( "Version" );
 
 						if( APP_VERSION.Equals( _ver ) == false ){
 							Popup.Manager.Open<string>( POPUP_TYPE.TextOk, Localize.Text("UI_POPUP_VER_UPDATE") );
@@ -92,7 +92,7 @@ public class TestLogoOut : MonoBehaviour {
 			} else {
 				for( int i = 0; i < jsonArray.Length; i++ ){
 					if( jsonArray[i].Obj.GetString( "OS" ).ToUpper().Equals( _OS ) ){
-						_ver = jsonArray[i].Obj.GetString( "Version" ).ToString();
+						_ver = jsonArray[i].Obj.GetString( "Version" );
 
 						string msg = jsonArray[i].Obj.GetString( "Message" );
 						if( string.IsNullOrEmpty( msg ) ){
@@ -133,7 +133,7 @@ public class TestLogoOut : MonoBehaviour {
 	/// <summary>
 	/// Tapjoy 연결.
 	/// </summary>
-	void TapJobyConnect(){
+	void TapjoyConnect(){
 
 		string platformKEY = string.Empty;
 
