@@ -6,7 +6,7 @@ using System.Text;
 
 namespace Belbevio
 {
-	public class XsolloaVirtualPackage
+	public class XsollaVirtualPackage
 	{
 		public int			id_;
 		public string		name_;
@@ -56,7 +56,7 @@ namespace Belbevio
 
 		public Dictionary<string, Transaction> transactions_ = new Dictionary<string, Transaction>();
 
-		public Dictionary<string, XsolloaVirtualPackage> vc_packages_ = new Dictionary<string, XsolloaVirtualPackage>();
+		public Dictionary<string, XsollaVirtualPackage> vc_packages_ = new Dictionary<string, XsollaVirtualPackage>();
 		
 		public System.Action<string, string, string, string> OnResult;
 		
@@ -171,7 +171,7 @@ namespace Belbevio
 
 			for(int i = 0; i < count; ++i)
 			{
-				XsolloaVirtualPackage p = new XsolloaVirtualPackage();
+				XsollaVirtualPackage p = new XsollaVirtualPackage();
 				p.id_ 		= int.Parse(json_node[i]["id"].Value);
 				p.name_ 	= json_node[i]["localized_name"].Value;
 				p.price_ 	= float.Parse(json_node[i]["prices"]["CNY"].Value);
@@ -190,7 +190,7 @@ namespace Belbevio
 			int count = json_node["packets"][default_currency_].Count;
 			for(int i = 0; i < count; ++i)
 			{
-				XsolloaVirtualPackage p = new XsolloaVirtualPackage();
+				XsollaVirtualPackage p = new XsollaVirtualPackage();
 				p.id_ 		= int.Parse(json_node["packets"][default_currency_][i]["id"].Value);
 				p.amount_ 	= int.Parse(json_node["packets"][default_currency_][i]["amount"].Value);
 				p.price_ 	= float.Parse(json_node["packets"][default_currency_][i]["price"].Value);
@@ -205,7 +205,7 @@ namespace Belbevio
 			if(!vc_packages_.ContainsKey(_sku))
 				return;
 			
-			XsolloaVirtualPackage vc_package = vc_packages_[_sku];
+			XsollaVirtualPackage vc_package = vc_packages_[_sku];
 			if (vc_package == null)
 				return;
 			
@@ -236,7 +236,7 @@ namespace Belbevio
 			if(!vc_packages_.ContainsKey(_sku))
 				return;
 			
-			XsolloaVirtualPackage vc_package = vc_packages_[_sku];
+			XsollaVirtualPackage vc_package = vc_packages_[_sku];
 			if (vc_package == null)
 				return;
 
